@@ -90,7 +90,7 @@ public class SpinnerControl : MonoBehaviour
     {
         iiiii = commonCount;
         coins = GameController.COINS;
-        if (GameController.GameState == GameController.GameStateEnum.Start && !EndSpinningButton.activeSelf && swipesLeft == 0)
+        if (GameController.GameState == GameController.State.GAME && !EndSpinningButton.activeSelf && swipesLeft == 0)
             EndSpinningButton.SetActive(true);
         else if (swipesLeft > 0)
             EndSpinningButton.SetActive(false);

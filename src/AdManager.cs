@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class AdManager : MonoBehaviour
+{
+    // Counted up by GameController.SetGameover.
+    public static int gameoverCounter = 0;
+}
