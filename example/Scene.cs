@@ -2,10 +2,10 @@
 // filled as the Inspector would, with the scene's values. It also plays the player's input.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using static System.FormattableString;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -58,8 +58,8 @@ public class Scene
         shop.transform.position = shop.PanelClosedPos.transform.position;
         shop.gameObject.AddComponent<Image>();
 
-        // Each of the upgrade buttons holds a label and its arrow.
-        foreach (var button in typeof(UpgradeManager).GetFields().Where(f => f.FieldType == typeof(Button)).Select(f => (Button)f.GetValue(Get<UpgradeManager>())))
+        // Each shop tab button of the upgrades holds a label and its arrow.
+        foreach (var button in typeof(UpgradeManager).GetFields().Where(f => f.Name.EndsWith("ShopButton")).Select(f => (Button)f.GetValue(Get<UpgradeManager>())))
         {
             Child(button.gameObject, button.name + "Label");
             Child(button.gameObject, button.name + "Arrow").AddComponent<Image>();
@@ -136,22 +136,26 @@ public class Scene
     static IEnumerable<Transform> Below(Transform t) =>
         new[] { t }.Concat(Enumerable.Range(0, t.childCount).SelectMany(i => Below(t.GetChild(i))));
 
-    /// <summary>Each object's state: name, active, and what its components show; an active object with nothing to show is left out.</summary>
+    /// <summary>Each object's state: name, active, and what its components show.</summary>
     public string Show()
     {
         var text = new StringBuilder();
         foreach (var t in All())
         {
-            var line = new StringBuilder(t.gameObject.name + (t.gameObject.activeInHierarchy ? "" : " (inactive)"));
-            if (t.GetComponent<Text>() is Text label && label.text != "") line.Append($" text \"{label.text}\"");
+            text.Append(t.gameObject.name + (t.gameObject.activeInHierarchy ? "" : " (inactive)"));
+            if (t.position != default) text.Append(Invariant($" at ({t.position.x:0.#}, {t.position.y:0.#})"));
+            if (t.GetComponent<Text>() is Text label)
+                text.Append(Invariant($" text \"{label.text}\" alpha {label.color.a:0.##}"));
             if (t.GetComponent<Image>() is Image image)
-                line.Append(FormattableString.Invariant($" image {image.sprite?.name ?? "-"} fill {image.fillAmount:0.###} alpha {image.color.a:0.##}"));
-            if (t.GetComponent<CanvasGroup>() is CanvasGroup group) line.Append(FormattableString.Invariant($" panel alpha {group.alpha}"));
+                text.Append(Invariant($" image {image.sprite?.name ?? "-"} fill {image.fillAmount:0.###} color {Hex(image.color)}"));
+            if (t.GetComponent<CanvasGroup>() is CanvasGroup group) text.Append(Invariant($" panel alpha {group.alpha}"));
             if (t.GetComponent<AudioSource>() is AudioSource sound)
-                line.Append(FormattableString.Invariant($" sound {(sound.isPlaying ? "playing" : "stopped")} pitch {sound.pitch:0.##}"));
-            if (t.GetComponent<Rigidbody2D>() is Rigidbody2D body) line.Append(FormattableString.Invariant($" turning {body.angularVelocity:0} deg/s"));
-            if (line.ToString() != t.gameObject.name) text.AppendLine(line.ToString());
+                text.Append(Invariant($" sound {(sound.isPlaying ? "playing" : "stopped")} pitch {sound.pitch:0.##}"));
+            if (t.GetComponent<Rigidbody2D>() is Rigidbody2D body) text.Append(Invariant($" turning {body.angularVelocity:0} deg/s"));
+            text.AppendLine();
         }
         return text.ToString();
     }
+
+    static string Hex(Color32 c) => $"#{c.r:X2}{c.g:X2}{c.b:X2}{c.a:X2}";
 }

@@ -134,7 +134,7 @@ public class UpgradeManager : MonoBehaviour
     }
     void Update()
     {
-        
+        panduan();
 
     }
     /// <summary>
