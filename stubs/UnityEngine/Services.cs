@@ -14,10 +14,18 @@ namespace UnityEngine
 
         static string FilePath => Path.Combine(Application.persistentDataPath, "prefs.txt");
 
-        // One "key=value" line a key, read at first use.
-        static Dictionary<string, string> Values => values ??= File.Exists(FilePath)
-            ? File.ReadAllLines(FilePath).Where(l => l.Contains('=')).ToDictionary(l => l[..l.IndexOf('=')], l => l[(l.IndexOf('=') + 1)..])
-            : new Dictionary<string, string>();
+        // One "key=value" line a key, read at first use; of two lines of one key the later counts.
+        static Dictionary<string, string> Values
+        {
+            get
+            {
+                if (values != null) return values;
+                values = new Dictionary<string, string>();
+                foreach (var line in File.Exists(FilePath) ? File.ReadAllLines(FilePath) : new string[0])
+                    if (line.Contains('=')) values[line[..line.IndexOf('=')]] = line[(line.IndexOf('=') + 1)..];
+                return values;
+            }
+        }
 
         // A missing key reads 0 (or the default).
         public static int GetInt(string key) => Values.TryGetValue(key, out var v) ? int.Parse(v, CultureInfo.InvariantCulture) : 0;
