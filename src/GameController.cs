@@ -293,6 +293,7 @@ public class GameController : MonoBehaviour
 
     public void RateGame()
     {
+        Application.OpenURL("market://details?id=" + packageName);
     }
 
     #region Sound
