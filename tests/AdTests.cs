@@ -7,6 +7,9 @@ public class AdTests
 {
     static string ExitTime(double minutesAgo) => "EXITDATETIME=" + DateTime.Now.AddMinutes(-minutesAgo).ToBinary();
 
+    static void AssertExitTimeSavedNow() =>
+        Assert.InRange(DateTime.Now - DateTime.FromBinary(long.Parse(PlayerPrefs.GetString("EXITDATETIME", "0"))), TimeSpan.Zero, TimeSpan.FromSeconds(5));
+
     [Fact]
     public void CollectDoubleGoesThroughTheAdAndPaysTwice()
     {
@@ -59,7 +62,7 @@ public class AdTests
         Assert.Contains("ad: OffLine", Play.Output.ToString());
         scene.Wait(0.1f);
         Assert.Equal(1000, PlayerPrefs.GetInt("COINS"));
-        Assert.InRange(DateTime.Now - DateTime.FromBinary(long.Parse(PlayerPrefs.GetString("EXITDATETIME", "0"))), TimeSpan.Zero, TimeSpan.FromSeconds(5));
+        AssertExitTimeSavedNow();
     }
 
     [Theory]
@@ -72,10 +75,10 @@ public class AdTests
         Assert.Equal(0, scene.Get<RestlessEarningManager>().EARNINGPANEL_CG.alpha);
         Assert.False(RestlessEarningManager.offlineEarningPanelActive);
         if (minutesAgo != null)
-            Assert.InRange(DateTime.Now - DateTime.FromBinary(long.Parse(PlayerPrefs.GetString("EXITDATETIME", "0"))), TimeSpan.Zero, TimeSpan.FromSeconds(5));
+            AssertExitTimeSavedNow();
 
         scene.Quit();
-        Assert.InRange(DateTime.Now - DateTime.FromBinary(long.Parse(PlayerPrefs.GetString("EXITDATETIME", "0"))), TimeSpan.Zero, TimeSpan.FromSeconds(5));
+        AssertExitTimeSavedNow();
     }
 
     [Fact]

@@ -22,7 +22,10 @@ namespace UnityEngine
                 if (values != null) return values;
                 values = new Dictionary<string, string>();
                 foreach (var line in File.Exists(FilePath) ? File.ReadAllLines(FilePath) : new string[0])
-                    if (line.Contains('=')) values[line[..line.IndexOf('=')]] = line[(line.IndexOf('=') + 1)..];
+                {
+                    int at = line.IndexOf('=');
+                    if (at >= 0) values[line[..at]] = line[(at + 1)..];
+                }
                 return values;
             }
         }
