@@ -192,15 +192,14 @@ public class SpinnerControl : MonoBehaviour
     public static float z;
 
     /// <summary>
-    /// Drag is reduced by greaseMultiplier percent; if that result is 0.05 or less, 0.08 is used
-    /// instead, so higher grease can end up with more drag than a level just above the cutoff.
+    /// Drag is reduced by greaseMultiplier percent, down to a floor of 0.05.
     /// </summary>
     void Spin()
     {
         float haveAd = UpgradeManager.speedMultiplier;
         float speedmulti = speedCoef + (haveAd / 6000);
         float initData = UpgradeManager.greaseMultiplier;
-        float angularD = angularDrag * (1 - (initData / 100)) > 0.05f ? angularDrag * (1 - (initData / 100)) : 0.08f;
+        float angularD = angularDrag * (1 - (initData / 100)) > 0.05f ? angularDrag * (1 - (initData / 100)) : 0.05f;
         thisRigidbody.angularDrag = angularD;
         // Torque grows linearly with swipe length in screen pixels, so the same gesture is
         // stronger on higher resolution screens.

@@ -185,11 +185,10 @@ public class SpinnerShopManager : MonoBehaviour
         Spinners[buttonId].transform.GetChild(1).GetComponent<Image>().color = selectedColor;
         
 
-        // Only indexes below spinnerLevel are cleared, so this assumes unlocked skins are exactly
-        // those below the level.
-        for (int i = 0; i < spinnerLevel; i++)
+        // The overlays of the other unlocked skins are cleared; a locked skin keeps its lock.
+        for (int i = 0; i < Spinners.Length; i++)
         {
-            if (i != buttonId)
+            if (i != buttonId && PPM.LoadSpinnerUnlocked(i) == 1)
             {
                 Color tempColor = Spinners[i].transform.GetChild(1).GetComponent<Image>().color;
                 tempColor.a = 0f;

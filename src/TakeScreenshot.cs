@@ -38,11 +38,16 @@ public class TakeScreenshot : MonoBehaviour
         // ReadPixels needs the finished frame, which is only there after end of frame.
         yield return new WaitForEndOfFrame();
 
+        // The rest runs within this frame, so the flag is cleared here: a failed write or Android
+        // call must not block every later share.
+        isProcessing = false;
+
         Texture2D screenTexture = new Texture2D(Screen.width, Screen.height);
         screenTexture.ReadPixels(new Rect(0f, 0f, Screen.width, Screen.height), 0, 0);
         screenTexture.Apply();
 
         byte[] dataToSave = screenTexture.EncodeToPNG();
+        Destroy(screenTexture);
 
         // The file name has one-second resolution, so two captures within the same second write
         // the same file.
@@ -69,7 +74,5 @@ public class TakeScreenshot : MonoBehaviour
 
             currentActivity.Call("startActivity", intentObject);
         }
-
-        isProcessing = false;
     }
 }

@@ -138,20 +138,20 @@ public class UpgradeManager : MonoBehaviour
 
     }
     /// <summary>
-    /// Re-arms an arrow flag once the balance is at or below that upgrade's price, so the next
-    /// CheckIfUpgradeAvailable can start the arrow again.
+    /// Re-arms an arrow flag once the balance is below that upgrade's price, where its arrow loop
+    /// ends, so the next CheckIfUpgradeAvailable can start the arrow again.
     /// </summary>
     public void panduan()
     {
-        if (PPM.LoadCoinsAmount() <= speedUpgradePrice)
+        if (PPM.LoadCoinsAmount() < speedUpgradePrice)
         {
             aei = true;
         }
-        if (PPM.LoadCoinsAmount() <= restlessUpgradePrice)
+        if (PPM.LoadCoinsAmount() < restlessUpgradePrice)
         {
             cei = true;
         }
-        if (PPM.LoadCoinsAmount() <= greaseUpgradePrice)
+        if (PPM.LoadCoinsAmount() < greaseUpgradePrice)
         {
             bei = true;
         }

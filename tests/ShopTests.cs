@@ -127,7 +127,7 @@ public class ShopTests
     [Theory]
     [InlineData(1, 0.485f)]
     [InlineData(29, 0.065f)]
-    [InlineData(31, 0.08f)]
+    [InlineData(31, 0.05f)]
     public void GreaseLowersTheDragDownToItsFloor(int level, float drag)
     {
         var scene = Play.Start(null, "GREASELEVEL=" + level);
