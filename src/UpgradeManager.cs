@@ -47,7 +47,7 @@ public class UpgradeManager : MonoBehaviour
     /// While a flag is false, that upgrade's arrow coroutine is treated as already running, so no
     /// second copy is started.
     /// </summary>
-    bool aei = true, bei = true, cei = true;
+    bool speedArrowReady = true, greaseArrowReady = true, restlessArrowReady = true;
 
     float angleSpeed;
     float angleGrease;
@@ -134,26 +134,26 @@ public class UpgradeManager : MonoBehaviour
     }
     void Update()
     {
-        panduan();
+        RearmArrowFlags();
 
     }
     /// <summary>
     /// Re-arms an arrow flag once the balance is below that upgrade's price, where its arrow loop
     /// ends, so the next CheckIfUpgradeAvailable can start the arrow again.
     /// </summary>
-    public void panduan()
+    public void RearmArrowFlags()
     {
         if (PPM.LoadCoinsAmount() < speedUpgradePrice)
         {
-            aei = true;
+            speedArrowReady = true;
         }
         if (PPM.LoadCoinsAmount() < restlessUpgradePrice)
         {
-            cei = true;
+            restlessArrowReady = true;
         }
         if (PPM.LoadCoinsAmount() < greaseUpgradePrice)
         {
-            bei = true;
+            greaseArrowReady = true;
         }
 
     }
@@ -164,26 +164,26 @@ public class UpgradeManager : MonoBehaviour
     public void CheckIfUpgradeAvailable()
     {
         //>>>SPEED<<<
-        if (PPM.LoadCoinsAmount() >= speedUpgradePrice&&aei)
+        if (PPM.LoadCoinsAmount() >= speedUpgradePrice&&speedArrowReady)
         {
             // Started by string name, so renaming the coroutine method breaks this call without a
             // compile error.
             StartCoroutine("AnimateSpeedArrow");
-            aei = false;
+            speedArrowReady = false;
         }
 
         //>>>GREASE<<<
-        if (PPM.LoadCoinsAmount() >= greaseUpgradePrice&&bei)
+        if (PPM.LoadCoinsAmount() >= greaseUpgradePrice&&greaseArrowReady)
         {
             StartCoroutine("AnimateGreaseArrow");
-            bei = false;
+            greaseArrowReady = false;
         }
 
         //>>>RESTLESS<<<
-        if (PPM.LoadCoinsAmount() >= restlessUpgradePrice&&cei)
+        if (PPM.LoadCoinsAmount() >= restlessUpgradePrice&&restlessArrowReady)
         {
             StartCoroutine("AnimateRestlessArrow");
-            cei = false;
+            restlessArrowReady = false;
         }
     }
     /// <summary>
@@ -263,7 +263,7 @@ public class UpgradeManager : MonoBehaviour
             // flag is re-armed ahead of time.
             if (PPM.LoadCoinsAmount() <= speedUpgradePrice)
             {
-                aei = true;
+                speedArrowReady = true;
             }
             SC.PlayPurchaseUpgradeSound();
             // Coins are saved before the level changes, so the deduction uses the price of the
@@ -319,7 +319,7 @@ public class UpgradeManager : MonoBehaviour
         {
             if (PPM.LoadCoinsAmount() <= greaseUpgradePrice)
             {
-                bei = true;
+                greaseArrowReady = true;
             }
             SC.PlayPurchaseUpgradeSound();
             PPM.SaveCoinsAmount(PPM.LoadCoinsAmount() - greaseUpgradePrice);
@@ -366,7 +366,7 @@ public class UpgradeManager : MonoBehaviour
         {
             if (PPM.LoadCoinsAmount() <= restlessUpgradePrice)
             {
-                cei = true;
+                restlessArrowReady = true;
             }
             SC.PlayPurchaseUpgradeSound();
             PPM.SaveCoinsAmount(PPM.LoadCoinsAmount() - restlessUpgradePrice);
