@@ -19,9 +19,8 @@ public class SoundController : MonoBehaviour
     {
         if (SpinnerControl.angularVelocity > 0)
         {
-            float tempX = SpinnerControl.angularVelocity;
             // Pitch scales with spin speed: 250 gives 0.5 and 500 gives normal pitch.
-            FidgetSound.pitch = tempX / 500;
+            FidgetSound.pitch = SpinnerControl.angularVelocity / 500f;
             // The flag makes Play fire once per spin; calling it every frame would restart the
             // clip.
             if (!fidgetSoundPlaying){

@@ -196,10 +196,10 @@ public class SpinnerControl : MonoBehaviour
     /// </summary>
     void Spin()
     {
-        float haveAd = UpgradeManager.speedMultiplier;
-        float speedmulti = speedCoef + (haveAd / 6000);
-        float initData = UpgradeManager.greaseMultiplier;
-        float angularD = angularDrag * (1 - (initData / 100)) > 0.05f ? angularDrag * (1 - (initData / 100)) : 0.05f;
+        float speedMultiplier = UpgradeManager.speedMultiplier;
+        float speedmulti = speedCoef + (speedMultiplier / 6000);
+        float greaseMultiplier = UpgradeManager.greaseMultiplier;
+        float angularD = angularDrag * (1 - (greaseMultiplier / 100)) > 0.05f ? angularDrag * (1 - (greaseMultiplier / 100)) : 0.05f;
         thisRigidbody.angularDrag = angularD;
         // Torque grows linearly with swipe length in screen pixels, so the same gesture is
         // stronger on higher resolution screens.
