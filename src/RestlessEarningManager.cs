@@ -22,7 +22,7 @@ public class RestlessEarningManager : MonoBehaviour
     DateTime exitDateTime;
     DateTime backDateTime;
 
-    int minutsElapsed;
+    int minutesElapsed;
     int coinsEarned;
 
     public static bool offlineEarningPanelActive = false;
@@ -44,18 +44,18 @@ public class RestlessEarningManager : MonoBehaviour
         backDateTime = DateTime.Now;
         // Convert.ToInt64 throws on a non-numeric string. 0 means no exit time was ever saved, so
         // a first launch skips both the panel and the minute-by-minute save.
-        long temp = Convert.ToInt64(PPM.LoadExitTime());
-        if (temp != 0)
+        long savedExitTime = Convert.ToInt64(PPM.LoadExitTime());
+        if (savedExitTime != 0)
         {
             // convert retrieved string to date time which is now the exit time
-            exitDateTime = DateTime.FromBinary(temp);
+            exitDateTime = DateTime.FromBinary(savedExitTime);
 
             TimeSpan elapsed = backDateTime.Subtract(exitDateTime);
             // Minutes are truncated. 90 s gives 1, and under a minute gives 0, so no panel
             // appears. A clock set back gives a negative value, which also shows no panel.
-            minutsElapsed = (int)elapsed.TotalMinutes;
+            minutesElapsed = (int)elapsed.TotalMinutes;
 
-            if (minutsElapsed > 0)
+            if (minutesElapsed > 0)
             {
                 // show offline earnings
                 Invoke("ShowOfflinePanel", 1f);
@@ -70,7 +70,7 @@ public class RestlessEarningManager : MonoBehaviour
 
             // save exit time each minut
             // So if he killed the game instead of return to menu, it gives him the last minut
-            InvokeRepeating("SaveTimeEachMinut", 1f, 60f);
+            InvokeRepeating("SaveTimeEachMinute", 1f, 60f);
         }
     }
 
@@ -84,8 +84,8 @@ public class RestlessEarningManager : MonoBehaviour
         }
         // calculate coins he should take
         // no more than the max coins
-        coinsEarned = (UpgradeManager.restlessMultiplier * minutsElapsed) < maxEarnedCoins
-                                ? (UpgradeManager.restlessMultiplier * minutsElapsed) : maxEarnedCoins;
+        coinsEarned = (UpgradeManager.restlessMultiplier * minutesElapsed) < maxEarnedCoins
+                                ? (UpgradeManager.restlessMultiplier * minutesElapsed) : maxEarnedCoins;
 
         // update texts
         TM.UpdateOfflinePanelTexts(coinsEarned);
@@ -113,7 +113,7 @@ public class RestlessEarningManager : MonoBehaviour
             {
                 // Integer fifth of all three prices: 750 gives 150. After five -1 results the
                 // reward drops to 0.
-                coinsCount = Average();
+                coinsCount = FifthOfPrices();
             }
             else
             {
@@ -148,7 +148,7 @@ public class RestlessEarningManager : MonoBehaviour
             UpgradeManager.restlessUpgradePrice-result;
         return count;
     }
-    public int  Average()
+    public int  FifthOfPrices()
     {
         int result = UpgradeManager.speedUpgradePrice + UpgradeManager.greaseUpgradePrice +
             UpgradeManager.restlessUpgradePrice;
@@ -231,7 +231,7 @@ public class RestlessEarningManager : MonoBehaviour
                 UM.CheckIfUpgradeAvailable();
 
                 TM.UpdateGameTexts();
-                Invoke("CloseGetCionAfterSomeTime", 0.1f);
+                Invoke("CloseGetCoinAfterSomeTime", 0.1f);
             }
            
         }
@@ -248,9 +248,9 @@ public class RestlessEarningManager : MonoBehaviour
 
         UM.CheckIfUpgradeAvailable();
 
-        Invoke("CloseGetCionAfterSomeTime", 0.1f);
+        Invoke("CloseGetCoinAfterSomeTime", 0.1f);
     }
-    void CloseGetCionAfterSomeTime ()
+    void CloseGetCoinAfterSomeTime ()
     {
         SpinnerControl.isFree = true;
     }
@@ -322,7 +322,7 @@ public class RestlessEarningManager : MonoBehaviour
         }
     }
 
-    void SaveTimeEachMinut ()
+    void SaveTimeEachMinute ()
     {
         exitDateTime = DateTime.Now;
         PPM.SaveExitTime(exitDateTime.ToBinary().ToString());
