@@ -52,7 +52,7 @@ public class GameController : MonoBehaviour
 
         SetGame();
 
-        MultiplierImage.fillAmount = (float)0;
+        MultiplierImage.fillAmount = 0f;
         // A missing key reads as 0, so a first run starts at level 0 with a 25-spin bar.
         multiplier = PPM.LoadMultiplierValue();
         SetMaxFill();
@@ -67,7 +67,7 @@ public class GameController : MonoBehaviour
     {
 		// Image clamps fillAmount to 0..1, so the bar stays full and the == 1 check keeps passing
 		// once spinCounter reaches maxFill.
-		MultiplierImage.fillAmount = (float)SpinnerControl.spinCounter/maxFill;
+		MultiplierImage.fillAmount = SpinnerControl.spinCounter/maxFill;
 
         if (MultiplierImage.fillAmount == 1)
         {
@@ -90,7 +90,7 @@ public class GameController : MonoBehaviour
         SetMaxFill();
 
         //reset multiplier
-        MultiplierImage.fillAmount = (float)0;
+        MultiplierImage.fillAmount = 0f;
     }
 
     #endregion

@@ -50,11 +50,11 @@ public class ShopManager : MonoBehaviour
         panelState = PanelState.CLOSED;
 
         Color tempColor = BackToGameImage.color;
-        tempColor.a = (float)(0);
+        tempColor.a = 0f;
         BackToGameImage.color = tempColor;
         BackToGameImage.raycastTarget = false;
 
-        thisColor = (Color32)GetComponent<Image>().color;
+        thisColor = GetComponent<Image>().color;
 
         Pink = new Color32(174,81,207,255);
         DeepBlue = new Color32(224, 79,95, 255);
@@ -97,7 +97,7 @@ public class ShopManager : MonoBehaviour
             // Back to game image appears, and can Raycast on it
             Color tempColor = BackToGameImage.color;
             // While the shop is open, the overlay is 80% opaque and receives raycasts.
-            tempColor.a = (float)(0.8);
+            tempColor.a = 0.8f;
             BackToGameImage.color = tempColor;
             BackToGameImage.raycastTarget = true;
 
@@ -192,7 +192,7 @@ public class ShopManager : MonoBehaviour
 
         // Back to game image disappears, and can't Raycast on it
         Color tempColor = BackToGameImage.color;
-        tempColor.a = (float)(0);
+        tempColor.a = 0f;
         BackToGameImage.color = tempColor;
         BackToGameImage.raycastTarget = false;
 

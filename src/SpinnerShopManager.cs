@@ -71,7 +71,7 @@ public class SpinnerShopManager : MonoBehaviour
     {
         // Progress per frame shrinks with level: at level 2 and a readout of 100, each frame adds
         // 100 / 1,000,000.
-        LevelFillImage.fillAmount += (float)SpinnerControl.angularVelocity / (float)(spinnerLevel * 500000);
+        LevelFillImage.fillAmount += (float)SpinnerControl.angularVelocity / (spinnerLevel * 500000);
 
 
         // Image clamps fillAmount to 1, so the exact comparison is reached; levelAdded stops the
@@ -134,17 +134,17 @@ public class SpinnerShopManager : MonoBehaviour
         {
             // A copy per pass so each delegate keeps its own index instead of sharing the loop
             // variable.
-            int udpatedIndex = i++;
+            int index = i++;
 
-            go.GetComponent<Button>().onClick.AddListener(delegate { SetSpinnerSprite(udpatedIndex); });
+            go.GetComponent<Button>().onClick.AddListener(delegate { SetSpinnerSprite(index); });
         }
 
         i = 0;
         foreach (GameObject go in Spinners)
         {
-            int udpatedIndex = i++;
+            int index = i++;
 
-            go.transform.GetChild(1).GetComponent<Button>().onClick.AddListener(delegate { UnlockSpinner(udpatedIndex); });
+            go.transform.GetChild(1).GetComponent<Button>().onClick.AddListener(delegate { UnlockSpinner(index); });
         }
     }
 
