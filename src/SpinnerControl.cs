@@ -10,7 +10,7 @@ public class SpinnerControl : MonoBehaviour
     public static bool isFree = true;
     public static int commonCount = 1;
 
-    private int AniClockwise = 1;
+    private int AntiClockwise = 1;
 
     [Header("Managers")]
     public TextManager TM;
@@ -181,7 +181,7 @@ public class SpinnerControl : MonoBehaviour
             {
                 finalPos = Input.mousePosition;
                 force = Vector2.Distance(initialPos, finalPos);
-                AniClockwise = finalPos.x > initialPos.x ? 1 : -1;
+                AntiClockwise = finalPos.x > initialPos.x ? 1 : -1;
                 Spin();
             }
 
@@ -203,7 +203,7 @@ public class SpinnerControl : MonoBehaviour
         thisRigidbody.angularDrag = angularD;
         // Torque grows linearly with swipe length in screen pixels, so the same gesture is
         // stronger on higher resolution screens.
-        thisRigidbody.AddTorque(force * speedmulti * AniClockwise *4);
+        thisRigidbody.AddTorque(force * speedmulti * AntiClockwise *4);
         swipesLeft--;
 
         TM.UpdateSwipesLeft();
